@@ -69,10 +69,7 @@ public class AndroidPluginManager : MonoBehaviour
         plugin.CallStatic("setDeviceOn", isOn);
     }
 
-    /// <summary>
-    /// Lower-case name, so Unity does not call this on quit; it runs only when called explicitly.
-    /// </summary>
-    public void onApplicationQuit()
+    public void OnApplicationQuit()
     {
         plugin.CallStatic("applicationQuit");
     }

@@ -602,7 +602,7 @@ public class GameSceneHammer : MonoBehaviour
         {
             playText.gameObject.SetActive(false);
             // The hidden text is reset so it never shows a stale count when shown again.
-            playText.text = "Work 0 / 10";
+            playText.text = string.Format("Work 0 / {0}", Max_stage);
         }
     }
 

@@ -61,9 +61,7 @@ public class StarsPop : MonoBehaviour {
 
         for (int i = 0; i < num; i++)
         {
-            // Mathf.Cos and Mathf.Sin take radians, but this angle is in degrees, so stars are not
-            // spread evenly around the circle.
-            float angle = i / (float)num * 360;//각도
+            float angle = i / (float)num * 360 * Mathf.Deg2Rad;//각도
             float power = Random.Range(min_power, max_power) * 100; //파워
 
             // addPower biases every star's direction before normalizing, so a nonzero value skews
@@ -82,9 +80,7 @@ public class StarsPop : MonoBehaviour {
                 {   
                     color[c] = Random.Range(0f, 1f);
                 }
-                // The int range 0 to 2 picks index 0 or 1 only, so the blue channel is never
-                // forced to full.
-                color[Random.Range(0, 2)] = 1;
+                color[Random.Range(0, 3)] = 1;
                 Stars[i].GetComponent<Renderer>().material.color = new Color(color[0], color[1], color[2]);
             }
             life[i] = Random.Range(min_life, max_life);
