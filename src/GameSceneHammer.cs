@@ -302,6 +302,12 @@ public class GameSceneHammer : MonoBehaviour
         {
             nowGameState = State.MAIN;
             SetIsShowExitCanvas(false);
+            // Escape on the dialog that paused a round resumes it, as No does.
+            if (isPause)
+            {
+                nowGameState = State.PLAY;
+                isPause = false;
+            }
         }
     }
 

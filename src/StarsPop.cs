@@ -142,8 +142,9 @@ public class StarsPop : MonoBehaviour {
             {
                 Destroy(this);
 
-                // Destroy(this) only takes effect at frame end, so this check still runs on the
-                // live component.
+                // Destroy(this) only takes effect at frame end, so the component is disabled here
+                // for the check below to remove the emptied burst object too.
+                enabled = false;
                 if (!this.gameObject.GetComponent<StarsPop>().enabled)
                 {
                     Destroy(this.gameObject);

@@ -217,6 +217,11 @@ public class GameTests
         Run("send onExitNoButtonClick", "wait 0.5");
         Assert.True(plank.position.x > x);
         Assert.False(Shown("exitCanvas"));
+        Run("key Escape", "key Escape");
+        x = plank.position.x;
+        Run("wait 0.5");
+        Assert.True(plank.position.x > x);
+        Assert.False(Shown("exitCanvas"));
         Run("key Escape");
         Assert.Contains("host: buttonClick(3)", Run("send onExitYesButtonClick"));
     }
