@@ -109,7 +109,7 @@ public class GameSceneHammer : MonoBehaviour
     private GameObject readys;
     private bool firstGame = true;
 
-    public static bool GameRunnig;
+    public static bool GameRunning;
     public static bool isPause;
 
     public GameObject StarE;
@@ -123,7 +123,7 @@ public class GameSceneHammer : MonoBehaviour
     private float StartX;
     private float StartY;
     public bool bgmOn = true;
-    private bool isDeivce = true;
+    private bool isDevice = true;
     public static bool effOn = true;
     private float g_sizeX = 9.5f;
     private float g_sizeY = 9.5f;
@@ -347,9 +347,9 @@ public class GameSceneHammer : MonoBehaviour
         // sit on the sprite plane.
         if (Input.GetMouseButtonDown(0))
         {
-            Vector3 star = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            star.z = 0;
-            Instantiate(StarE, star, Quaternion.identity);
+            Vector3 tapPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            tapPos.z = 0;
+            Instantiate(StarE, tapPos, Quaternion.identity);
         }
         // Set_End is false first through the countdown, then for one frame while set_game turns it
         // on, so nails start a frame after the countdown ends.
@@ -378,7 +378,7 @@ public class GameSceneHammer : MonoBehaviour
                 }
 
                 resultM = "fail";
-                GameRunnig = false;
+                GameRunning = false;
                 ShowResult();
             }
             else
@@ -480,7 +480,7 @@ public class GameSceneHammer : MonoBehaviour
             }
             else {
                 resultM = "clear";
-                GameRunnig = false;
+                GameRunning = false;
                 SetIsShowPlayText(false);
 
                 // Counts down from max_life so every heart slot is checked; already destroyed
@@ -544,7 +544,7 @@ public class GameSceneHammer : MonoBehaviour
         now_n_time = now_n_speed;
 
         setIsShowResultText(false);
-        GameRunnig = true;
+        GameRunning = true;
         SetIsShowPlayText(true);
         firstGame = true;
         
@@ -680,7 +680,7 @@ public class GameSceneHammer : MonoBehaviour
 
         gameObject.GetComponent<AudioSource>().Stop();
 
-        GameRunnig = false;
+        GameRunning = false;
         SetIsShowPlayText(false);
         
         starCount.text = string.Format("{0}", now_score/100);
@@ -722,7 +722,7 @@ public class GameSceneHammer : MonoBehaviour
         nowGameState = State.MAIN;
         SetIsShowExitCanvas(false);
         // With the device on, the host app is asked to start the game instead of starting it here.
-        if (isDeivce)
+        if (isDevice)
         {
             AndroidPluginManager pm = AndroidPluginManager.GetInstance();
             pm.ButtonClick(0);
@@ -893,7 +893,7 @@ public class GameSceneHammer : MonoBehaviour
     }
 
     /// <summary>
-    /// Same sprite scheme as SetEffectSound, applied to optionButtons 2 and 3.
+    /// Same sprite scheme as SetEffectButtonImage, applied to optionButtons 2 and 3.
     /// </summary>
     public void SetSoundButtonImage(bool isOn)
     {
@@ -948,9 +948,9 @@ public class GameSceneHammer : MonoBehaviour
 
     public void onDeviceYesButtonClick()
     {
-        if (!isDeivce)
+        if (!isDevice)
         {
-            isDeivce = true;
+            isDevice = true;
             SetDeviceButtonImage(true);
             AndroidPluginManager pm = AndroidPluginManager.GetInstance();
             pm.SetDeviceOn(true);
@@ -996,9 +996,9 @@ public class GameSceneHammer : MonoBehaviour
 
     public void onDeviceNoButtonClick()
     {
-        if (isDeivce)
+        if (isDevice)
         {
-            isDeivce = false;
+            isDevice = false;
             SetDeviceButtonImage(false);
             AndroidPluginManager pm = AndroidPluginManager.GetInstance();
             pm.SetDeviceOn(false);
@@ -1065,12 +1065,12 @@ public class GameSceneHammer : MonoBehaviour
     {
         if (isOn.Equals("true"))
         {
-            isDeivce = true;
+            isDevice = true;
             SetDeviceButtonImage(true);
         }
         else
         {
-            isDeivce = false;
+            isDevice = false;
             SetDeviceButtonImage(false);
         }
     }

@@ -28,9 +28,9 @@ public class noteHammer : MonoBehaviour {
         speed = GameSceneHammer.note_speed + (float)(GameSceneHammer.now_stage / 5f) ;
         // The int Random.Range excludes the upper bound, so num is 3 to 5.
         int num = Random.Range(nail_setminNum, nail_setNum);
-        float wood_ = wood_size * this.gameObject.transform.localScale.x;
-        float dis = wood_ / num;
-        float start_x = wood_ / 2;
+        float wood_width = wood_size * this.gameObject.transform.localScale.x;
+        float dis = wood_width / num;
+        float start_x = wood_width / 2;
         start_x = this.gameObject.transform.position.x - start_x;
 
         // The loop runs num + 1 times, placing nails at both plank ends; with num 4 on an 8.5-wide
@@ -62,7 +62,7 @@ public class noteHammer : MonoBehaviour {
     }
     void note_move()
     {
-        if (GameSceneHammer.GameRunnig)
+        if (GameSceneHammer.GameRunning)
         {
             if (GameSceneHammer.isPause)
             {
