@@ -586,14 +586,14 @@ public class GameSceneHammer : MonoBehaviour
             if (!hearts[i])
             {
                 Vector3 pos = startLifePos + new Vector3(0.5f * i, 0, 0);
-                hearts[i] = Instantiate(heart, pos, Quaternion.identity) as GameObject;
+                hearts[i] = Instantiate(heart, pos, Quaternion.identity);
                 // Hearts further left get higher sorting order so the overlapping sprites stack
                 // from left to right, for example 12, 11, 10 for three lives.
                 hearts[i].GetComponent<Renderer>().sortingOrder = 9 + max_life - i;
             }
         }
 
-        readys = Instantiate(readyPop, gameObject.transform.position, Quaternion.identity) as GameObject;
+        readys = Instantiate(readyPop, gameObject.transform.position, Quaternion.identity);
 
         char_anim.Play("wait");
     }
@@ -694,12 +694,12 @@ public class GameSceneHammer : MonoBehaviour
         // resultM is "fail" or "clear"; any other value shows the board without an outcome image.
         if (resultM == "fail")
         {
-            resultimage = Instantiate(fail, resultPos, Quaternion.identity) as GameObject;
+            resultimage = Instantiate(fail, resultPos, Quaternion.identity);
             resultimage.GetComponent<Renderer>().sortingOrder = 7;
         }
         else if (resultM == "clear")
         {
-            resultimage = Instantiate(clear, resultPos, Quaternion.identity) as GameObject;
+            resultimage = Instantiate(clear, resultPos, Quaternion.identity);
             resultimage.GetComponent<Renderer>().sortingOrder = 7;
         }
         result.GetComponent<Renderer>().sortingOrder = 6;
@@ -828,8 +828,7 @@ public class GameSceneHammer : MonoBehaviour
         if (isOn)
         {
             optionButtons[0].image.sprite = buttonImage[0];
-            SpriteState spriteState;
-            spriteState = new SpriteState();
+            SpriteState spriteState = new SpriteState();
             spriteState.highlightedSprite = buttonImage[0];
             spriteState.pressedSprite = buttonImage[1];
             spriteState.disabledSprite = buttonImage[0];
@@ -843,8 +842,7 @@ public class GameSceneHammer : MonoBehaviour
         else
         {
             optionButtons[0].image.sprite = buttonImage[1];
-            SpriteState spriteState;
-            spriteState = new SpriteState();
+            SpriteState spriteState = new SpriteState();
             spriteState.highlightedSprite = buttonImage[1];
             spriteState.pressedSprite = buttonImage[0];
             spriteState.disabledSprite = buttonImage[1];
@@ -900,8 +898,7 @@ public class GameSceneHammer : MonoBehaviour
         if (isOn)
         {
             optionButtons[2].image.sprite = buttonImage[0];
-            SpriteState spriteState;
-            spriteState = new SpriteState();
+            SpriteState spriteState = new SpriteState();
             spriteState.highlightedSprite = buttonImage[0];
             spriteState.pressedSprite = buttonImage[1];
             spriteState.disabledSprite = buttonImage[0];
@@ -915,8 +912,7 @@ public class GameSceneHammer : MonoBehaviour
         else
         {
             optionButtons[2].image.sprite = buttonImage[1];
-            SpriteState spriteState;
-            spriteState = new SpriteState();
+            SpriteState spriteState = new SpriteState();
             spriteState.highlightedSprite = buttonImage[1];
             spriteState.pressedSprite = buttonImage[0];
             spriteState.disabledSprite = buttonImage[1];
@@ -965,8 +961,7 @@ public class GameSceneHammer : MonoBehaviour
         if (isOn)
         {
             optionButtons[4].image.sprite = buttonImage[0];
-            SpriteState spriteState;
-            spriteState = new SpriteState();
+            SpriteState spriteState = new SpriteState();
             spriteState.highlightedSprite = buttonImage[0];
             spriteState.pressedSprite = buttonImage[1];
             spriteState.disabledSprite = buttonImage[0];
@@ -980,8 +975,7 @@ public class GameSceneHammer : MonoBehaviour
         else
         {
             optionButtons[4].image.sprite = buttonImage[1];
-            SpriteState spriteState;
-            spriteState = new SpriteState();
+            SpriteState spriteState = new SpriteState();
             spriteState.highlightedSprite = buttonImage[1];
             spriteState.pressedSprite = buttonImage[0];
             spriteState.disabledSprite = buttonImage[1];

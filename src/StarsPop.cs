@@ -21,7 +21,7 @@ public class StarsPop : MonoBehaviour {
     public float size_grow;
     public float angle_rotate;
     public float destroy_height;
-    public Vector2 addPower = new Vector3(0, 0);
+    public Vector2 addPower = new Vector2(0, 0);
     private int now_played = 0;
     public int repeat_num = 1;
 
@@ -70,7 +70,7 @@ public class StarsPop : MonoBehaviour {
             Vector2 mov = new Vector2(radius * Mathf.Cos(angle) + startPos.x, radius * Mathf.Sin(angle) + startPos.y);
             
             dir = dir.normalized;
-            Stars[i] = Instantiate(Star, new Vector3(mov.x,mov.y,startPos.z), Quaternion.identity) as GameObject;
+            Stars[i] = Instantiate(Star, new Vector3(mov.x,mov.y,startPos.z), Quaternion.identity);
             Stars[i].transform.localScale *= Random.Range(min_size, max_size);
             
             if (random_color)
@@ -101,9 +101,9 @@ public class StarsPop : MonoBehaviour {
                 Vector3 vec = Stars[i].transform.position;
                 if( vec.y <= destroy_height)
                 {
-                    // Stars[i].gameObject is the star itself; destroying it makes the Stars[i]
-                    // check false on later frames, so now_flowed drops once per star.
-                    Destroy(Stars[i].gameObject);
+                    // Destroying the star makes the Stars[i] check false on later frames, so
+                    // now_flowed drops once per star.
+                    Destroy(Stars[i]);
                     now_flowed--;
                     continue;
                 }
@@ -112,7 +112,7 @@ public class StarsPop : MonoBehaviour {
 
                 if (life[i] <= 0)
                 {
-                    Destroy(Stars[i].gameObject);
+                    Destroy(Stars[i]);
                     now_flowed--;
                     continue;
                 }
@@ -124,7 +124,7 @@ public class StarsPop : MonoBehaviour {
                 // which also ends the star.
                 if (Stars[i].transform.localScale.x <= 0 || Stars[i].GetComponent<Renderer>().material.color.a <= 0)
                 {
-                    Destroy(Stars[i].gameObject);
+                    Destroy(Stars[i]);
                     now_flowed--;
                     continue;
                 }

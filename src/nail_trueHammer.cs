@@ -25,10 +25,8 @@ public class nail_trueHammer : MonoBehaviour {
             if (GameSceneHammer.effOn) AudioSource.PlayClipAtPoint(popSound, transform.position);
             //별나타나게
             
-            float y; Vector3 pos;
             // The stars spawn 0.5 above the nail so the burst shows at its head.
-            y =this.gameObject.transform.position.y + 0.5f;
-            pos = new Vector3(this.gameObject.transform.position.x, y, this.gameObject.transform.position.z);
+            Vector3 pos = this.gameObject.transform.position + new Vector3(0, 0.5f, 0);
             Instantiate(star, pos, Quaternion.identity);
             this.gameObject.transform.position += new Vector3 (0 , -0.7f , 0);
             //콤보 증가

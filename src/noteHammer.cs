@@ -25,13 +25,12 @@ public class noteHammer : MonoBehaviour {
     void set_note()
     {   
         // Plank speed rises by 0.2 per stage, so stage 5 adds 1 to note_speed.
-        speed = GameSceneHammer.note_speed + (float)(GameSceneHammer.now_stage / 5f) ;
+        speed = GameSceneHammer.note_speed + GameSceneHammer.now_stage / 5f ;
         // The int Random.Range excludes the upper bound, so num is 3 to 5.
         int num = Random.Range(nail_setminNum, nail_setNum);
         float wood_width = wood_size * this.gameObject.transform.localScale.x;
         float dis = wood_width / num;
-        float start_x = wood_width / 2;
-        start_x = this.gameObject.transform.position.x - start_x;
+        float start_x = this.gameObject.transform.position.x - wood_width / 2;
 
         // The loop runs num + 1 times, placing nails at both plank ends; with num 4 on an 8.5-wide
         // plank they sit 2.125 apart.
@@ -43,8 +42,7 @@ public class noteHammer : MonoBehaviour {
             //1 fail , else true
             if (type == 1)
             {
-                GameObject tmp;   
-                tmp = Instantiate(nail_fail, new Vector3(start_x + dis * i, this.gameObject.transform.position.y + 0.5f,0),Quaternion.identity) as GameObject;
+                GameObject tmp = Instantiate(nail_fail, new Vector3(start_x + dis * i, this.gameObject.transform.position.y + 0.5f,0),Quaternion.identity);
                 // Parenting makes the nails ride along with the plank as it moves.
                 tmp.transform.parent = this.transform;
                 
@@ -52,8 +50,7 @@ public class noteHammer : MonoBehaviour {
             else
             {   
                 //못 생성
-                GameObject tmp;
-                tmp = Instantiate(nail_, new Vector3(start_x + dis * i, this.gameObject.transform.position.y+0.5f ,0),Quaternion.identity) as GameObject;
+                GameObject tmp = Instantiate(nail_, new Vector3(start_x + dis * i, this.gameObject.transform.position.y+0.5f ,0),Quaternion.identity);
                 tmp.transform.parent = this.transform;
             }
         }

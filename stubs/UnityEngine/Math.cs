@@ -39,11 +39,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * f, a.y * f, a.z * f);
         }
-
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
-        }
     }
 
     public struct Vector2
