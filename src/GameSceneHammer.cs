@@ -460,7 +460,7 @@ public class GameSceneHammer : MonoBehaviour
         if (now_stage != Max_stage) {
             // The timer runs faster as work goes on: at stage 6 each frame adds 1.4 times
             // deltaTime, so with interval 4 a nail comes about every 2.9 s.
-            now_n_time += Time.deltaTime + Time.deltaTime * (float)(now_stage / 15f);
+            now_n_time += Time.deltaTime + Time.deltaTime * (now_stage / (float)Max_stage);
         }
         else
         {
